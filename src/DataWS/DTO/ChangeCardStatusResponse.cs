@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace TELMEREL.DataWS.DTO
+{
+    public class ChangeCardStatusResponse
+    {
+        public List<string> Errores { get; set; }
+        public int Estatus { get; set; }
+        public bool Satisfactorio { get; set; }
+    }
+}

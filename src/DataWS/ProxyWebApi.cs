@@ -1,0 +1,247 @@
+using TELMEREL.DataWS.DTO;
+using TELMEREL.Models;
+using TELMEREL.Views;
+using Newtonsoft.Json;
+using Rg.Plugins.Popup.Services;
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using Xamarin.Essentials;
+
+
+namespace TELMEREL.DataWS
+{
+    public class ProxyWebApi
+    {
+        public static string urlBase = "https://api.example/ServicioMovil/ServicioMovil.svc/api/";
+
+        private static string Segment(string value)
+        {
+            return Uri.EscapeDataString(value ?? string.Empty);
+        }
+
+        public static LoginResponse Login(string userName, string password)
+        {
+            try
+            {
+                using (var httpClient = new HttpClient())
+                {
+                    httpClient.DefaultRequestHeaders.Add("Authorization", "Basic <BASE64_CREDENTIALS>");
+                    var response = httpClient
+                        .GetStringAsync(new Uri(urlBase + "SignIn/" + Segment(userName) + "/" + Segment(password) + "/3")).Result;
+
+                    LoginResponse users = (LoginResponse)JsonConvert.DeserializeObject<LoginResponse>(response);
+
+                    return users;
+
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e);
+                throw e;
+            }
+        }
+
+        public static CardsResponse GetUserCards()
+        {
+            try
+            {
+
+                object UserId = JsonConvert.DeserializeObject(Preferences.Get("UsuarioId", ""));
+
+                Guid guid = new Guid(UserId.ToString());
+
+
+                using (var httpClient = new HttpClient())
+                {
+                    httpClient.DefaultRequestHeaders.Add("Authorization", "Basic <BASE64_CREDENTIALS>");
+                    var response = httpClient
+                        .GetStringAsync(new Uri(urlBase + string.Format("ObtenerTarjetasBeneficiarioPorId/{0}", guid))).Result;
+
+                    CardsResponse cards = (CardsResponse)JsonConvert.DeserializeObject<CardsResponse>(response);
+
+                    return cards;
+
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e);
+                throw e;
+            }
+        }
+
+        public static ChangeCardStatusResponse ChangeCardStatus(string cardNumber, string estatus)
+        {
+            try
+            {
+                object JWT = JsonConvert.DeserializeObject(Preferences.Get("Usuario", ""));
+
+                using (var httpClient = new HttpClient())
+                {
+                    httpClient.DefaultRequestHeaders.Add("Authorization", "Basic <BASE64_CREDENTIALS>");
+                    var response = httpClient
+                        .GetStringAsync(new Uri(urlBase + string.Format("CambiarEstatusTarjeta/{0}/{1}/{2}/3", Segment(cardNumber), Segment(estatus), JWT))).Result;
+
+                    ChangeCardStatusResponse cards = (ChangeCardStatusResponse)JsonConvert.DeserializeObject<ChangeCardStatusResponse>(response);
+
+                    return cards;
+
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e);
+                throw e;
+            }
+        }
+
+        public static List<CardMovementsResponse> GetMovements(string cardNumber)
+        {
+            try
+            {
+                using (var httpClient = new HttpClient())
+                {
+                    httpClient.DefaultRequestHeaders.Add("Authorization", "Basic <BASE64_CREDENTIALS>");
+                    var response = httpClient
+                        .GetStringAsync(new Uri(urlBase + "ObtenerMovimientosTarjeta/" + Segment(cardNumber))).Result;
+
+                    List<CardMovementsResponse> cardMovements = (List<CardMovementsResponse>)JsonConvert.DeserializeObject<List<CardMovementsResponse>>(response);
+
+                    return cardMovements;
+
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e);
+                throw e;
+            }
+        }
+
+        public static RegisterUserResponse CreateUser(string usuario, string email, string celular, string primerNombre, string apellidoPaterno, string password, string tarjeta, string vencimiento, string alias)
+        {
+            try
+            {
+                using (var httpClient = new HttpClient())
+                {
+                    httpClient.DefaultRequestHeaders.Add("Authorization", "Basic <BASE64_CREDENTIALS>");
+                    var response = httpClient
+                        .GetStringAsync(new Uri(urlBase + "/CrearUsuarioTarjetahabiente2/" + Segment(usuario) + "/" + Segment(email) + "/" + Segment(celular) + "/" + Segment(primerNombre) + "/" + Segment(apellidoPaterno) + "/" + Segment(password) + "/" + Segment(tarjeta) + "/" + Segment(vencimiento) + "/" + Segment(alias))).Result;
+
+                    RegisterUserResponse users = (RegisterUserResponse)JsonConvert.DeserializeObject<RegisterUserResponse>(response);
+
+                    return users;
+
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e);
+                throw e;
+            }
+        }
+
+        public static RegisterUserResponse CreateUser(string usuario, string email, string celular, string primerNombre, string apellidoPaterno, string password, string tarjeta, string vencimiento)
+        {
+            try
+            {
+                using (var httpClient = new HttpClient())
+                {
+                    httpClient.DefaultRequestHeaders.Add("Authorization", "Basic <BASE64_CREDENTIALS>");
+                    var response = httpClient
+                        .GetStringAsync(new Uri(urlBase + "/CrearUsuarioTarjetahabiente/"+Segment(usuario)+"/"+Segment(email) + "/" + Segment(celular) + "/" + Segment(primerNombre)+"/" + Segment(apellidoPaterno) + "/" + Segment(password) + "/" + Segment(tarjeta) + "/" + Segment(vencimiento))).Result;
+
+                    RegisterUserResponse users = (RegisterUserResponse)JsonConvert.DeserializeObject<RegisterUserResponse>(response);
+
+                    return users;
+
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e);
+                throw e;
+            }
+        }
+
+        public static ChangeNipResponse ChangeNip(string tarjeta, string nip)
+        {
+            try
+            {
+
+                object JWT = JsonConvert.DeserializeObject(Preferences.Get("Usuario", ""));
+
+                using (var httpClient = new HttpClient())
+                {
+                    httpClient.DefaultRequestHeaders.Add("Authorization", "Basic <BASE64_CREDENTIALS>");
+                    var response = httpClient
+                        .GetStringAsync(new Uri(urlBase + string.Format("CambioNip/{0}/{1}/{2}", Segment(tarjeta), Segment(nip), JWT))).Result;
+
+                    ChangeNipResponse result = (ChangeNipResponse)JsonConvert.DeserializeObject<ChangeNipResponse>(response);
+
+                    return result;
+
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e);
+                throw e;
+            }
+        }
+
+        public static AddCardResponse AddCard(string tarjeta, string alias)
+        {
+            try
+            {
+
+                object JWT = JsonConvert.DeserializeObject(Preferences.Get("Usuario", ""));
+
+                using (var httpClient = new HttpClient())
+                {
+                    httpClient.DefaultRequestHeaders.Add("Authorization", "Basic <BASE64_CREDENTIALS>");
+                    var response = httpClient
+                        .GetStringAsync(new Uri(urlBase + string.Format("/AgregarTarjetaUsuario/{0}/{1}/{2}", Segment(tarjeta), JWT, Segment(alias)))).Result;
+
+                    AddCardResponse result = (AddCardResponse)JsonConvert.DeserializeObject<AddCardResponse>(response);
+
+                    return result;
+
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e);
+                throw e;
+            }
+        }
+
+        public static AddCardResponse DeleteCard(string tarjeta)
+        {
+            try
+            {
+
+                object JWT = JsonConvert.DeserializeObject(Preferences.Get("Usuario", ""));
+
+                using (var httpClient = new HttpClient())
+                {
+                    httpClient.DefaultRequestHeaders.Add("Authorization", "Basic <BASE64_CREDENTIALS>");
+                    var response = httpClient
+                        .GetStringAsync(new Uri(urlBase + string.Format("/EliminarTarjetaUsuario/{0}/{1}", Segment(tarjeta), JWT))).Result;
+
+                    AddCardResponse result = (AddCardResponse)JsonConvert.DeserializeObject<AddCardResponse>(response);
+
+                    return result;
+
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e);
+                throw e;
+            }
+        }
+    }
+}

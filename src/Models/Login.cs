@@ -1,0 +1,8 @@
+namespace TELMEREL.Models
+{
+    public class Login
+    {
+        public string UserName { get; set; }
+        public string Password { get; set; }
+    }
+}

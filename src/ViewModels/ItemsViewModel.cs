@@ -1,0 +1,65 @@
+using TELMEREL.DataWS;
+using TELMEREL.DataWS.DTO;
+using TELMEREL.Models;
+using TELMEREL.Views;
+using Rg.Plugins.Popup.Services;
+using System;
+using System.Collections.ObjectModel;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.PlatformConfiguration;
+
+namespace TELMEREL.ViewModels
+{
+    public class ItemsViewModel : BaseViewModel
+    {
+        public ObservableCollection<Item> Items { get; set; }
+        public Command LoadItemsCommand { get; set; }
+
+        public ItemsViewModel()
+        {
+            Title = "Tarjetas";
+            CardsResponse cards = ProxyWebApi.GetUserCards();
+
+            Items = new ObservableCollection<Item>();
+            if (cards.Satisfactorio)
+            {
+
+                foreach (ElementoConsultaTarjeta item in cards.Lista)
+                {
+                    Items.Add(new Item() { CardNumber = item.NumeroTarjeta.ToString(), Estatus = item.NombreEstatus, Product = item.NombreServicio, Balance = "MXN" + item.Balance.ToString("N2"), IEstatus = item.EstatusId.ToString(), Alias = item.Alias });
+                }
+            }
+        
+            LoadItemsCommand = new Command(async () => await ExecuteLoadItemsCommand());
+        }
+
+        async Task ExecuteLoadItemsCommand()
+        {
+            if (IsBusy)
+                return;
+
+            IsBusy = true;
+            try
+            {
+                Items.Clear();
+                CardsResponse cards = ProxyWebApi.GetUserCards();
+                if (cards.Satisfactorio)
+                {
+
+                    foreach (ElementoConsultaTarjeta item in cards.Lista)
+                    {
+                        Items.Add(new Item() { CardNumber = item.NumeroTarjeta.ToString(), Estatus = item.NombreEstatus, Product = item.NombreServicio, Balance = "MXN" + item.Balance.ToString("N2"), IEstatus = item.EstatusId.ToString(), Alias = item.Alias });
+                    }
+                }
+            }
+            catch (Exception)
+            {
+            }
+            finally
+            {
+                IsBusy = false;
+            }
+        }
+    }
+}
