@@ -48,7 +48,7 @@ namespace TELMEREL.Views
 
         async void AddItem_Clicked(object sender, EventArgs e)
         {
-            await Navigation.PushModalAsync(new NavigationPage(new NewItemPage()));
+            await Navigation.PushModalAsync(new NavigationPage(new AddCardPage()));
         }
 
         protected override void OnAppearing()

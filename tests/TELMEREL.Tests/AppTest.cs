@@ -1,0 +1,62 @@
+using FormsHost;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.Hosting;
+using Rg.Plugins.Popup.Services;
+using ServicioMovil;
+using TELMEREL.Views;
+using Xamarin.Forms;
+using Xunit;
+
+// Application.Current, the popups and the device's storage are shared: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace TELMEREL.Tests
+{
+    /// <summary>Each test starts a fresh web service on a free loopback port and the app on the stand-in phone.</summary>
+    public abstract class AppTest : IDisposable
+    {
+        protected const string Usuario = "jperez", Clave = "Clave123";
+        protected const string Activa = "5062340000000012", Bloqueada = "5062340000000020", Inactiva = "5062340000000038", Libre = "5062340000000046";
+
+        readonly WebApplication servicio;
+        protected readonly PhoneHost host;
+
+        protected AppTest()
+        {
+            servicio = Servicio.Crear(new[] { "--urls", "http://127.0.0.1:0" });
+            servicio.Start();
+            foreach (var popup in PopupNavigation.Instance.PopupStack.ToList())
+                PopupNavigation.Instance.RemovePageAsync(popup);
+            host = PhoneHost.Start(servicio.Urls.First() + "/ServicioMovil/ServicioMovil.svc/api/");
+        }
+
+        public void Dispose() => servicio.DisposeAsync().AsTask().Wait();
+
+        protected void StopService() => servicio.StopAsync().Wait();
+
+        protected Page Top => host.Shown[^1];
+
+        protected string LastAlert => host.Alerts.Count == 0 ? null : host.Alerts[^1].Message;
+
+        protected static IEnumerable<Element> All(Element element) =>
+            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(All));
+
+        protected static void Click(Page page, string text) =>
+            ((IButtonController)All(page).OfType<Button>().First(b => b.Text == text)).SendClicked();
+
+        protected static void Tool(Page page, string text) =>
+            ((IMenuItemController)page.ToolbarItems.First(t => t.Text == text)).Activate();
+
+        protected static void Type(Page page, string name, string text) => page.FindByName<Entry>(name).Text = text;
+
+        protected static bool NoPopups => PopupNavigation.Instance.PopupStack.Count == 0;
+
+        protected void SignIn(string usuario = Usuario, string clave = Clave)
+        {
+            var login = (LoginPage)Top;
+            Type(login, "User", usuario);
+            Type(login, "Password", clave);
+            Click(login, "Ingresar");
+        }
+    }
+}
