@@ -25,6 +25,7 @@ namespace FormsHost
         /// <summary>The pages on screen, outermost first.</summary>
         public IReadOnlyList<Page> Shown => shown;
 
+        readonly MainThread mainThread = new MainThread();
         readonly List<Page> modals = new List<Page>();
         List<Page> shown = new List<Page>();
 
@@ -40,27 +41,38 @@ namespace FormsHost
             var host = current = new PhoneHost();
             MessagingCenter.Subscribe<Page, AlertArguments>(host, Page.AlertSignalName, host.Answer);
 
-            host.App = new App();
-            host.App.NavigationProxy.Inner = host;
-            host.App.DescendantAdded += (sender, e) => host.Track(e.Element);
-            host.App.PropertyChanged += (sender, e) =>
+            host.Do(() => host.Load(new App()));
+            return host;
+        }
+
+        /// <summary>Runs what the user does on the screen on the phone's main thread, then all that it queued there.</summary>
+        public void Do(Action userAction) => mainThread.Run(userAction);
+
+        void Load(App app)
+        {
+            App = app;
+            App.NavigationProxy.Inner = this;
+            App.DescendantAdded += (sender, e) => Track(e.Element);
+            App.PropertyChanged += (sender, e) =>
             {
                 if (e.PropertyName != nameof(Application.MainPage))
                     return;
                 // A phone shows a new MainPage in a new platform view, without the old modals.
-                host.modals.Clear();
-                host.Show();
+                modals.Clear();
+                TrackAll(App.MainPage);
+                Show();
             };
-            host.Track(host.App.MainPage);
-            host.Show();
-            return host;
+            TrackAll(App.MainPage);
+            Show();
         }
 
         void Answer(Page page, AlertArguments alert)
         {
             Alerts.Add(alert);
             Console.WriteLine($"[alerta] {alert.Title}: {alert.Message} [{alert.Accept ?? "-"}/{alert.Cancel}]");
-            alert.SetResult(alert.Accept != null && AcceptAlerts);
+            // The user answers once the alert is on screen, after the event that showed it.
+            var accept = alert.Accept != null && AcceptAlerts;
+            mainThread.Post(_ => alert.SetResult(accept), null);
         }
 
         void Track(Element element)
@@ -131,6 +143,36 @@ namespace FormsHost
         public Task PushAsync(Page page) => PushAsync(page, true);
         public Task<Page> PopAsync() => PopAsync(true);
         public Task PopToRootAsync() => PopToRootAsync(true);
+    }
+
+    /// <summary>
+    /// The phone's main thread: what is posted to it (the answer to an alert, the code after an
+    /// await) runs once the current event is done, in order.
+    /// </summary>
+    class MainThread : SynchronizationContext
+    {
+        readonly Queue<(SendOrPostCallback Callback, object State)> queue = new Queue<(SendOrPostCallback, object)>();
+
+        public override void Post(SendOrPostCallback callback, object state) => queue.Enqueue((callback, state));
+
+        public void Run(Action action)
+        {
+            var previous = Current;
+            SetSynchronizationContext(this);
+            try
+            {
+                action();
+                while (queue.Count > 0)
+                {
+                    var (callback, state) = queue.Dequeue();
+                    callback(state);
+                }
+            }
+            finally
+            {
+                SetSynchronizationContext(previous);
+            }
+        }
     }
 
     class PlatformServices : IPlatformServices

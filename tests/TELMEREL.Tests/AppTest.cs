@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.Hosting;
 using Rg.Plugins.Popup.Services;
 using ServicioMovil;
+using TELMEREL.Models;
 using TELMEREL.Views;
 using Xamarin.Forms;
 using Xunit;
@@ -41,15 +42,25 @@ namespace TELMEREL.Tests
         protected static IEnumerable<Element> All(Element element) =>
             new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(All));
 
-        protected static void Click(Page page, string text) =>
-            ((IButtonController)All(page).OfType<Button>().First(b => b.Text == text)).SendClicked();
+        /// <summary>A tap, a toggle, a pull or a back on the phone, and all that it starts.</summary>
+        protected void Do(Action action) => host.Do(action);
 
-        protected static void Tool(Page page, string text) =>
-            ((IMenuItemController)page.ToolbarItems.First(t => t.Text == text)).Activate();
+        protected void Click(Page page, string text) =>
+            Do(((IButtonController)All(page).OfType<Button>().First(b => b.Text == text)).SendClicked);
+
+        protected void Tool(Page page, string text) =>
+            Do(((IMenuItemController)page.ToolbarItems.First(t => t.Text == text)).Activate);
+
+        protected void Select(Page page, string list, object item) => Do(() => page.FindByName<ListView>(list).SelectedItem = item);
+
+        protected void Refresh(Page page, string list) => Do(((IListViewController)page.FindByName<ListView>(list)).SendRefreshing);
 
         protected static void Type(Page page, string name, string text) => page.FindByName<Entry>(name).Text = text;
 
         protected static bool NoPopups => PopupNavigation.Instance.PopupStack.Count == 0;
+
+        protected static List<Item> Items(Page page) =>
+            page.FindByName<ListView>("ItemsListView").ItemsSource.Cast<Item>().ToList();
 
         protected void SignIn(string usuario = Usuario, string clave = Clave)
         {
