@@ -13,11 +13,10 @@ namespace TELMEREL.Views
     public partial class RegisterUser : ContentPage
     {
         RegiterUserModel vm = new RegiterUserModel();
-        public RegiterUserModel RegiterUserModel => vm;
         public RegisterUser()
         {
             InitializeComponent();
-            this.BindingContext = this;
+            this.BindingContext = vm;
         }
         /// <summary>
         /// Checks run in form order and stop at the first blank field, so only one alert shows per

@@ -139,5 +139,61 @@ namespace TELMEREL.Tests
             Assert.Equal("off on-fijo off-fijo", Switches(page));
             Assert.True(NoPopups);
         }
+
+        [Fact]
+        public void MovementsListOrSayThereAreNone()
+        {
+            Click(Open(Activa), "Movimientos");
+            var page = Assert.IsType<MovementsPage>(Top);
+            List<ItemDetail> Movements() => page.FindByName<ListView>("ItemsListView").ItemsSource.Cast<ItemDetail>().ToList();
+            Assert.Equal(new[] { ("SUPERMERCADO LA PLAZA", new DateTime(2026, 11, 2, 13, 45, 0).ToString(), "Compra", "MXN349.50"),
+                ("DISPERSION MENSUAL", new DateTime(2026, 11, 1, 9, 0, 0).ToString(), "Depósito", "MXN600.00") },
+                Movements().Select(m => (m.Commerce, m.OperationDate, m.Description, m.Amount)));
+            var shown = page.BindingContext;
+            Refresh(page, "ItemsListView");
+            Assert.NotSame(shown, page.BindingContext);
+            Assert.Equal(2, Movements().Count);
+
+            Click(Open(Bloqueada), "Movimientos");
+            var msg = Assert.IsType<MovementsPage>(Top).FindByName<Label>("Msg");
+            Assert.True(msg.IsVisible);
+            Assert.Equal("La tarjeta " + Bloqueada + " no posee movimientos.", msg.Text);
+            Assert.Empty(host.Alerts);
+            Assert.True(NoPopups);
+        }
+
+        [Fact]
+        public void ChangeNipChecksThenChangesIt()
+        {
+            Click(Open(Activa), "Cambiar Nip");
+            var page = Assert.IsType<ChangePing>(Top);
+            foreach (var (nip, repeat) in new[] { (" ", "1234"), ("1234", ""), ("1234", "4321"), ("12a4", "12a4"), ("1234", "1234") })
+            {
+                Type(page, "txtNip", nip);
+                Type(page, "txtRepeatNip", repeat);
+                Click(page, "Cambiar Nip");
+            }
+            Assert.Equal(new[] { "Por favor introduzca el nuevo Nip.", "Por favor confirme el nuevo Nip.", "Los Nips no coinciden.",
+                "El Nip debe contener 4 dígitos.", "El cambio de Nip se realizó satisfactoriamente." }, host.Alerts.Select(a => a.Message));
+            Assert.True(NoPopups);
+        }
+
+        [Fact]
+        public void DeleteAsksThenRemovesTheCard()
+        {
+            var page = Open(Bloqueada);
+            host.AcceptAlerts = false;
+            Click(page, "Eliminar");
+            Assert.Same(page, Top);
+            Do(() => Cards.PopAsync());
+            Assert.Equal(3, Items(Top).Count);
+
+            host.AcceptAlerts = true;
+            Click(Open(Bloqueada), "Eliminar");
+            Assert.Equal("Eliminación realizada correctamente.", LastAlert);
+            Assert.Equal(new[] { Activa, Inactiva }, Items(Assert.IsType<ItemsPage>(Top)).Select(i => i.CardNumber));
+            Assert.Equal(2, host.Alerts.Count(a => a.Title == "Eliminación?"));
+            Assert.True(NoPopups);
+        }
     }
 }
