@@ -21,16 +21,21 @@ namespace TELMEREL.ViewModels
             CustomLoaderPage loaderPage = new CustomLoaderPage();
             PopupNavigation.Instance.PushAsync(loaderPage, true);
 
-            List<CardMovementsResponse> cardMovements = ProxyWebApi.GetMovements(cardNumber);
-            ItemList = new List<ItemDetail>();
+            try
+            {
+                List<CardMovementsResponse> cardMovements = ProxyWebApi.GetMovements(cardNumber);
+                ItemList = new List<ItemDetail>();
 
-            foreach(CardMovementsResponse item in cardMovements){
+                foreach(CardMovementsResponse item in cardMovements){
 
-                ItemList.Add(new ItemDetail() { Commerce = item.Descripción, OperationDate = item.FechaOperación.ToString(), Amount = "MXN" + item.Monto.ToString("N2"), Description = item.TRANS_TYPE_DESC });
+                    ItemList.Add(new ItemDetail() { Commerce = item.Descripción, OperationDate = item.FechaOperación.ToString(), Amount = "MXN" + item.Monto.ToString("N2"), Description = item.TRANS_TYPE_DESC });
 
+                }
             }
-
-             PopupNavigation.Instance.RemovePageAsync(loaderPage, true);
+            finally
+            {
+                PopupNavigation.Instance.RemovePageAsync(loaderPage, true);
+            }
 
 
         }

@@ -42,8 +42,8 @@ namespace TELMEREL.ViewModels
             IsBusy = true;
             try
             {
-                Items.Clear();
                 CardsResponse cards = ProxyWebApi.GetUserCards();
+                Items.Clear();
                 if (cards.Satisfactorio)
                 {
 
@@ -55,6 +55,7 @@ namespace TELMEREL.ViewModels
             }
             catch (Exception)
             {
+                await Application.Current.MainPage.DisplayAlert("Error", "Ha ocurrido un error en la conexión. Por favor vuelva a intentarlo. ", "OK");
             }
             finally
             {

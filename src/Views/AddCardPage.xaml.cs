@@ -1,5 +1,6 @@
 using Rg.Plugins.Popup.Services;
 using System;
+using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using TELMEREL.DataWS;
@@ -69,7 +70,8 @@ namespace TELMEREL.Views
             }
             catch (Exception)
             {
-                PopupNavigation.Instance.RemovePageAsync(loader);
+                if (PopupNavigation.Instance.PopupStack.Contains(loader))
+                    PopupNavigation.Instance.RemovePageAsync(loader);
                 DisplayAlert("Error", "Ha ocurrido un error en la conexión. Por favor vuelva a intentarlo. ", "OK");
             }
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using TELMEREL.DataWS;
@@ -65,8 +66,10 @@ namespace TELMEREL.Views
                 }
                 catch (Exception)
                 {
-                    // Every path must remove the loader popup, or it stays over the page.
-                    await PopupNavigation.Instance.RemovePageAsync(loadingPage);
+                    // Every path must remove the loader popup, or it stays over the page; a branch
+                    // above may have removed it already.
+                    if (PopupNavigation.Instance.PopupStack.Contains(loadingPage))
+                        await PopupNavigation.Instance.RemovePageAsync(loadingPage);
                     await DisplayAlert("Error", "Ha ocurrido un error en la conexión. Por favor vuelva a intentarlo. ", "OK");
                 }
             }            

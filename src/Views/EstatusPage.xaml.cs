@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using TELMEREL.DataWS;
 using TELMEREL.DataWS.DTO;
 using Rg.Plugins.Popup.Services;
@@ -70,9 +71,12 @@ namespace TELMEREL.Views
             }
             catch (Exception exception)
             {
-                await PopupNavigation.Instance.RemovePageAsync(loadingPage);
+                if (PopupNavigation.Instance.PopupStack.Contains(loadingPage))
+                    await PopupNavigation.Instance.RemovePageAsync(loadingPage);
 
                 await DisplayAlert("Error", "Ha ocurrido un error en la conexión. Por favor vuelva a intentarlo. ", "OK");
+
+                AdminToggle(_status);
             }
             
         }
@@ -106,9 +110,12 @@ namespace TELMEREL.Views
             }
             catch (Exception exception)
             {
-                await PopupNavigation.Instance.RemovePageAsync(loadingPage);
+                if (PopupNavigation.Instance.PopupStack.Contains(loadingPage))
+                    await PopupNavigation.Instance.RemovePageAsync(loadingPage);
 
                 await DisplayAlert("Error", "Ha ocurrido un error en la conexión. Por favor vuelva a intentarlo. ", "OK");
+
+                AdminToggle(_status);
             }
         }
 
@@ -146,9 +153,12 @@ namespace TELMEREL.Views
                 }
                 catch (Exception exception)
                 {
-                    await PopupNavigation.Instance.RemovePageAsync(loadingPage);
+                    if (PopupNavigation.Instance.PopupStack.Contains(loadingPage))
+                        await PopupNavigation.Instance.RemovePageAsync(loadingPage);
 
                     await DisplayAlert("Error", "Ha ocurrido un error en la conexión. Por favor vuelva a intentarlo. ", "OK");
+
+                    AdminToggle(_status);
                 }
             }
             else
@@ -198,7 +208,8 @@ namespace TELMEREL.Views
                 }
                 catch (Exception exception)
                 {
-                    await PopupNavigation.Instance.RemovePageAsync(loadingPage);
+                    if (PopupNavigation.Instance.PopupStack.Contains(loadingPage))
+                        await PopupNavigation.Instance.RemovePageAsync(loadingPage);
 
                     await DisplayAlert("Error", "Ha ocurrido un error en la conexión. Por favor vuelva a intentarlo. ", "OK");
                 }

@@ -78,9 +78,11 @@ namespace TELMEREL.Views
                 {
                     Msg.Text = "La tarjeta " + viewModel._cardNumber + " no posee movimientos.";
                     Msg.IsVisible = true;
+                    this.BindingContext = viewModel;
                 }
                 else
                 {
+                    Msg.IsVisible = false;
                     this.BindingContext = viewModel;
                 }
             }

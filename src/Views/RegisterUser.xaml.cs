@@ -3,6 +3,7 @@ using TELMEREL.DataWS;
 using TELMEREL.DataWS.DTO;
 using TELMEREL.Models;
 using System;
+using System.Linq;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -22,7 +23,7 @@ namespace TELMEREL.Views
         /// Checks run in form order and stop at the first blank field, so only one alert shows per
         /// tap.
         /// </summary>
-        void RegisterCardholderUser(object sender, System.EventArgs e)
+        async void RegisterCardholderUser(object sender, System.EventArgs e)
         {
             if (string.IsNullOrWhiteSpace(vm.UserName))
             {
@@ -124,7 +125,7 @@ namespace TELMEREL.Views
                     // In both outcomes the loader is removed before the alert is shown.
                     PopupNavigation.Instance.RemovePageAsync(loader);
 
-                    DisplayAlert("Ok", "El usuario se ha registrado satisfactoriamente.", "OK");
+                    await DisplayAlert("Ok", "El usuario se ha registrado satisfactoriamente.", "OK");
                     // Replaces the whole page stack with a fresh login page, the same as Cancel.
                     App.Current.MainPage = new LoginPage();
                     Navigation.PopToRootAsync();
@@ -138,7 +139,8 @@ namespace TELMEREL.Views
             }
             catch (Exception)
             {
-                PopupNavigation.Instance.RemovePageAsync(loader);
+                if (PopupNavigation.Instance.PopupStack.Contains(loader))
+                    PopupNavigation.Instance.RemovePageAsync(loader);
                 DisplayAlert("Error", "Ha ocurrido un error en la conexión. Por favor vuelva a intentarlo. ", "OK");
             }
         }

@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.Hosting;
 using Rg.Plugins.Popup.Services;
 using ServicioMovil;
+using TELMEREL.DataWS;
 using TELMEREL.Models;
 using TELMEREL.Views;
 using Xamarin.Forms;
@@ -20,6 +21,7 @@ namespace TELMEREL.Tests
         protected const string Activa = "5062340000000012", Bloqueada = "5062340000000020", Inactiva = "5062340000000038", Libre = "5062340000000046";
 
         readonly WebApplication servicio;
+        readonly List<WebApplication> otros = new List<WebApplication>();
         protected readonly PhoneHost host;
 
         protected AppTest()
@@ -31,9 +33,27 @@ namespace TELMEREL.Tests
             host = PhoneHost.Start(servicio.Urls.First() + "/ServicioMovil/ServicioMovil.svc/api/");
         }
 
-        public void Dispose() => servicio.DisposeAsync().AsTask().Wait();
+        public void Dispose()
+        {
+            foreach (var otro in otros.Append(servicio))
+                otro.DisposeAsync().AsTask().Wait();
+        }
 
-        protected void StopService() => servicio.StopAsync().Wait();
+        /// <summary>Points the app at another service on loopback that gives every call this answer.</summary>
+        protected void ServiceAnswers(object answer)
+        {
+            var otro = WebApplication.Create(new[] { "--urls", "http://127.0.0.1:0" });
+            otro.MapGet("{**ruta}", () => answer);
+            otro.Start();
+            otros.Add(otro);
+            ProxyWebApi.urlBase = otro.Urls.First() + "/";
+        }
+
+        protected void StopService()
+        {
+            foreach (var otro in otros.Append(servicio))
+                otro.StopAsync().Wait();
+        }
 
         protected Page Top => host.Shown[^1];
 

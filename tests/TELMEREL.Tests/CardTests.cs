@@ -160,6 +160,19 @@ namespace TELMEREL.Tests
             Assert.Equal("La tarjeta " + Bloqueada + " no posee movimientos.", msg.Text);
             Assert.Empty(host.Alerts);
             Assert.True(NoPopups);
+
+            // The card had none; a later refresh that brings one lists it without the message.
+            ServiceAnswers(new[] { new { Descripción = "FARMACIA CENTRO", Monto = 120.0m } });
+            Refresh(Top, "ItemsListView");
+            Assert.False(msg.IsVisible);
+            Assert.Equal("FARMACIA CENTRO", Assert.Single(Top.FindByName<ListView>("ItemsListView").ItemsSource.Cast<ItemDetail>()).Commerce);
+
+            // No connection: the alert, and no loader left over the page.
+            Do(() => Cards.PopAsync());
+            StopService();
+            Click(Top, "Movimientos");
+            Assert.Equal("Ha ocurrido un error en la conexión. Por favor vuelva a intentarlo. ", LastAlert);
+            Assert.True(NoPopups);
         }
 
         [Fact]
@@ -175,6 +188,12 @@ namespace TELMEREL.Tests
             }
             Assert.Equal(new[] { "Por favor introduzca el nuevo Nip.", "Por favor confirme el nuevo Nip.", "Los Nips no coinciden.",
                 "El Nip debe contener 4 dígitos.", "El cambio de Nip se realizó satisfactoriamente." }, host.Alerts.Select(a => a.Message));
+            Assert.True(NoPopups);
+
+            // A refusal that names no error is told as a connection error, and the app goes on.
+            ServiceAnswers(new { Satisfactorio = false, Errores = new string[0] });
+            Click(page, "Cambiar Nip");
+            Assert.Equal("Ha ocurrido un error en la conexión. Por favor vuelva a intentarlo. ", LastAlert);
             Assert.True(NoPopups);
         }
 
