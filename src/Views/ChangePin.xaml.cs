@@ -10,11 +10,11 @@ using Rg.Plugins.Popup.Services;
 namespace TELMEREL.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class ChangePing : ContentPage
+    public partial class ChangePin : ContentPage
     {
         private string _cardNumber;
 
-        public ChangePing(string cardNumber)
+        public ChangePin(string cardNumber)
         {
             this.InitializeComponent();
             this.labelInfo.Text = "Tarjeta " + cardNumber;
@@ -26,7 +26,7 @@ namespace TELMEREL.Views
         /// is reported. The service call runs only when both entries are non-blank and match
         /// exactly (ordinal, case- and whitespace-sensitive).
         /// </summary>
-        private async void ProcessChangePing(object sender, EventArgs e)
+        private async void ProcessChangePin(object sender, EventArgs e)
         {
             if (String.IsNullOrWhiteSpace(txtNip.Text))
             {

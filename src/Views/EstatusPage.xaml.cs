@@ -274,9 +274,9 @@ namespace TELMEREL.Views
             swCancel.Toggled += Cancel;
         }
 
-        private void ChangePing(object sender, EventArgs e)
+        private void ChangePin(object sender, EventArgs e)
         {
-            Navigation.PushAsync(new ChangePing(_cardNumber));
+            Navigation.PushAsync(new ChangePin(_cardNumber));
         }
     }
 }

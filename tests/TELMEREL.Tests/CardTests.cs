@@ -179,7 +179,7 @@ namespace TELMEREL.Tests
         public void ChangeNipChecksThenChangesIt()
         {
             Click(Open(Activa), "Cambiar Nip");
-            var page = Assert.IsType<ChangePing>(Top);
+            var page = Assert.IsType<ChangePin>(Top);
             foreach (var (nip, repeat) in new[] { (" ", "1234"), ("1234", ""), ("1234", "4321"), ("12a4", "12a4"), ("1234", "1234") })
             {
                 Type(page, "txtNip", nip);
