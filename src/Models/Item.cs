@@ -9,7 +9,7 @@ namespace TELMEREL.Models
         public string Estatus { get; set; }
         public string Balance { get; set; }
         public string Alias { get; set; }
-        public string IEstatus { get; set; }
+        public string EstatusId { get; set; }
     }
 
 

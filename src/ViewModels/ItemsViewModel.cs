@@ -27,7 +27,7 @@ namespace TELMEREL.ViewModels
 
                 foreach (ElementoConsultaTarjeta item in cards.Lista)
                 {
-                    Items.Add(new Item() { CardNumber = item.NumeroTarjeta.ToString(), Estatus = item.NombreEstatus, Product = item.NombreServicio, Balance = "MXN" + item.Balance.ToString("N2"), IEstatus = item.EstatusId.ToString(), Alias = item.Alias });
+                    Items.Add(new Item() { CardNumber = item.NumeroTarjeta.ToString(), Estatus = item.NombreEstatus, Product = item.NombreServicio, Balance = "MXN" + item.Balance.ToString("N2"), EstatusId = item.EstatusId.ToString(), Alias = item.Alias });
                 }
             }
         
@@ -49,7 +49,7 @@ namespace TELMEREL.ViewModels
 
                     foreach (ElementoConsultaTarjeta item in cards.Lista)
                     {
-                        Items.Add(new Item() { CardNumber = item.NumeroTarjeta.ToString(), Estatus = item.NombreEstatus, Product = item.NombreServicio, Balance = "MXN" + item.Balance.ToString("N2"), IEstatus = item.EstatusId.ToString(), Alias = item.Alias });
+                        Items.Add(new Item() { CardNumber = item.NumeroTarjeta.ToString(), Estatus = item.NombreEstatus, Product = item.NombreServicio, Balance = "MXN" + item.Balance.ToString("N2"), EstatusId = item.EstatusId.ToString(), Alias = item.Alias });
                     }
                 }
             }

@@ -40,7 +40,7 @@ namespace TELMEREL.Views
             if (item == null)
                 return;
 
-            await Navigation.PushAsync(new EstatusPage(item.CardNumber, item.IEstatus));
+            await Navigation.PushAsync(new EstatusPage(item.CardNumber, item.EstatusId));
 
             // Manually deselect item.
             ItemsListView.SelectedItem = null;
