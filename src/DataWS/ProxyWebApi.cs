@@ -48,9 +48,9 @@ namespace TELMEREL.DataWS
             try
             {
 
-                object UserId = JsonConvert.DeserializeObject(Preferences.Get("UsuarioId", ""));
+                object usuarioId = JsonConvert.DeserializeObject(Preferences.Get("UsuarioId", ""));
 
-                Guid guid = new Guid(UserId.ToString());
+                Guid guid = new Guid(usuarioId.ToString());
 
 
                 using (var httpClient = new HttpClient())
@@ -76,13 +76,13 @@ namespace TELMEREL.DataWS
         {
             try
             {
-                object JWT = JsonConvert.DeserializeObject(Preferences.Get("Usuario", ""));
+                object usuario = JsonConvert.DeserializeObject(Preferences.Get("Usuario", ""));
 
                 using (var httpClient = new HttpClient())
                 {
                     httpClient.DefaultRequestHeaders.Add("Authorization", "Basic <BASE64_CREDENTIALS>");
                     var response = httpClient
-                        .GetStringAsync(new Uri(urlBase + string.Format("CambiarEstatusTarjeta/{0}/{1}/{2}/3", Segment(cardNumber), Segment(estatus), JWT))).Result;
+                        .GetStringAsync(new Uri(urlBase + string.Format("CambiarEstatusTarjeta/{0}/{1}/{2}/3", Segment(cardNumber), Segment(estatus), usuario))).Result;
 
                     ChangeCardStatusResponse cards = (ChangeCardStatusResponse)JsonConvert.DeserializeObject<ChangeCardStatusResponse>(response);
 
@@ -171,13 +171,13 @@ namespace TELMEREL.DataWS
             try
             {
 
-                object JWT = JsonConvert.DeserializeObject(Preferences.Get("Usuario", ""));
+                object usuario = JsonConvert.DeserializeObject(Preferences.Get("Usuario", ""));
 
                 using (var httpClient = new HttpClient())
                 {
                     httpClient.DefaultRequestHeaders.Add("Authorization", "Basic <BASE64_CREDENTIALS>");
                     var response = httpClient
-                        .GetStringAsync(new Uri(urlBase + string.Format("CambioNip/{0}/{1}/{2}", Segment(tarjeta), Segment(nip), JWT))).Result;
+                        .GetStringAsync(new Uri(urlBase + string.Format("CambioNip/{0}/{1}/{2}", Segment(tarjeta), Segment(nip), usuario))).Result;
 
                     ChangeNipResponse result = (ChangeNipResponse)JsonConvert.DeserializeObject<ChangeNipResponse>(response);
 
@@ -197,13 +197,13 @@ namespace TELMEREL.DataWS
             try
             {
 
-                object JWT = JsonConvert.DeserializeObject(Preferences.Get("Usuario", ""));
+                object usuario = JsonConvert.DeserializeObject(Preferences.Get("Usuario", ""));
 
                 using (var httpClient = new HttpClient())
                 {
                     httpClient.DefaultRequestHeaders.Add("Authorization", "Basic <BASE64_CREDENTIALS>");
                     var response = httpClient
-                        .GetStringAsync(new Uri(urlBase + string.Format("/AgregarTarjetaUsuario/{0}/{1}/{2}", Segment(tarjeta), JWT, Segment(alias)))).Result;
+                        .GetStringAsync(new Uri(urlBase + string.Format("/AgregarTarjetaUsuario/{0}/{1}/{2}", Segment(tarjeta), usuario, Segment(alias)))).Result;
 
                     AddCardResponse result = (AddCardResponse)JsonConvert.DeserializeObject<AddCardResponse>(response);
 
@@ -223,13 +223,13 @@ namespace TELMEREL.DataWS
             try
             {
 
-                object JWT = JsonConvert.DeserializeObject(Preferences.Get("Usuario", ""));
+                object usuario = JsonConvert.DeserializeObject(Preferences.Get("Usuario", ""));
 
                 using (var httpClient = new HttpClient())
                 {
                     httpClient.DefaultRequestHeaders.Add("Authorization", "Basic <BASE64_CREDENTIALS>");
                     var response = httpClient
-                        .GetStringAsync(new Uri(urlBase + string.Format("/EliminarTarjetaUsuario/{0}/{1}", Segment(tarjeta), JWT))).Result;
+                        .GetStringAsync(new Uri(urlBase + string.Format("/EliminarTarjetaUsuario/{0}/{1}", Segment(tarjeta), usuario))).Result;
 
                     AddCardResponse result = (AddCardResponse)JsonConvert.DeserializeObject<AddCardResponse>(response);
 
