@@ -30,9 +30,7 @@ namespace TELMEREL.DataWS
                     var response = httpClient
                         .GetStringAsync(new Uri(urlBase + "SignIn/" + Segment(userName) + "/" + Segment(password) + "/3")).Result;
 
-                    LoginResponse users = (LoginResponse)JsonConvert.DeserializeObject<LoginResponse>(response);
-
-                    return users;
+                    return JsonConvert.DeserializeObject<LoginResponse>(response);
 
                 }
             }
@@ -59,9 +57,7 @@ namespace TELMEREL.DataWS
                     var response = httpClient
                         .GetStringAsync(new Uri(urlBase + string.Format("ObtenerTarjetasBeneficiarioPorId/{0}", guid))).Result;
 
-                    CardsResponse cards = (CardsResponse)JsonConvert.DeserializeObject<CardsResponse>(response);
-
-                    return cards;
+                    return JsonConvert.DeserializeObject<CardsResponse>(response);
 
                 }
             }
@@ -84,9 +80,7 @@ namespace TELMEREL.DataWS
                     var response = httpClient
                         .GetStringAsync(new Uri(urlBase + string.Format("CambiarEstatusTarjeta/{0}/{1}/{2}/3", Segment(cardNumber), Segment(estatus), usuario))).Result;
 
-                    ChangeCardStatusResponse cards = (ChangeCardStatusResponse)JsonConvert.DeserializeObject<ChangeCardStatusResponse>(response);
-
-                    return cards;
+                    return JsonConvert.DeserializeObject<ChangeCardStatusResponse>(response);
 
                 }
             }
@@ -107,9 +101,7 @@ namespace TELMEREL.DataWS
                     var response = httpClient
                         .GetStringAsync(new Uri(urlBase + "ObtenerMovimientosTarjeta/" + Segment(cardNumber))).Result;
 
-                    List<CardMovementsResponse> cardMovements = (List<CardMovementsResponse>)JsonConvert.DeserializeObject<List<CardMovementsResponse>>(response);
-
-                    return cardMovements;
+                    return JsonConvert.DeserializeObject<List<CardMovementsResponse>>(response);
 
                 }
             }
@@ -130,9 +122,7 @@ namespace TELMEREL.DataWS
                     var response = httpClient
                         .GetStringAsync(new Uri(urlBase + "/CrearUsuarioTarjetahabiente2/" + Segment(usuario) + "/" + Segment(email) + "/" + Segment(celular) + "/" + Segment(primerNombre) + "/" + Segment(apellidoPaterno) + "/" + Segment(password) + "/" + Segment(tarjeta) + "/" + Segment(vencimiento) + "/" + Segment(alias))).Result;
 
-                    RegisterUserResponse users = (RegisterUserResponse)JsonConvert.DeserializeObject<RegisterUserResponse>(response);
-
-                    return users;
+                    return JsonConvert.DeserializeObject<RegisterUserResponse>(response);
 
                 }
             }
@@ -153,9 +143,7 @@ namespace TELMEREL.DataWS
                     var response = httpClient
                         .GetStringAsync(new Uri(urlBase + "/CrearUsuarioTarjetahabiente/"+Segment(usuario)+"/"+Segment(email) + "/" + Segment(celular) + "/" + Segment(primerNombre)+"/" + Segment(apellidoPaterno) + "/" + Segment(password) + "/" + Segment(tarjeta) + "/" + Segment(vencimiento))).Result;
 
-                    RegisterUserResponse users = (RegisterUserResponse)JsonConvert.DeserializeObject<RegisterUserResponse>(response);
-
-                    return users;
+                    return JsonConvert.DeserializeObject<RegisterUserResponse>(response);
 
                 }
             }
@@ -179,9 +167,7 @@ namespace TELMEREL.DataWS
                     var response = httpClient
                         .GetStringAsync(new Uri(urlBase + string.Format("CambioNip/{0}/{1}/{2}", Segment(tarjeta), Segment(nip), usuario))).Result;
 
-                    ChangeNipResponse result = (ChangeNipResponse)JsonConvert.DeserializeObject<ChangeNipResponse>(response);
-
-                    return result;
+                    return JsonConvert.DeserializeObject<ChangeNipResponse>(response);
 
                 }
             }
@@ -205,9 +191,7 @@ namespace TELMEREL.DataWS
                     var response = httpClient
                         .GetStringAsync(new Uri(urlBase + string.Format("/AgregarTarjetaUsuario/{0}/{1}/{2}", Segment(tarjeta), usuario, Segment(alias)))).Result;
 
-                    AddCardResponse result = (AddCardResponse)JsonConvert.DeserializeObject<AddCardResponse>(response);
-
-                    return result;
+                    return JsonConvert.DeserializeObject<AddCardResponse>(response);
 
                 }
             }
@@ -231,9 +215,7 @@ namespace TELMEREL.DataWS
                     var response = httpClient
                         .GetStringAsync(new Uri(urlBase + string.Format("/EliminarTarjetaUsuario/{0}/{1}", Segment(tarjeta), usuario))).Result;
 
-                    AddCardResponse result = (AddCardResponse)JsonConvert.DeserializeObject<AddCardResponse>(response);
-
-                    return result;
+                    return JsonConvert.DeserializeObject<AddCardResponse>(response);
 
                 }
             }
