@@ -69,7 +69,7 @@ namespace TELMEREL.Views
                     
                 }
             }
-            catch (Exception exception)
+            catch (Exception)
             {
                 if (PopupNavigation.Instance.PopupStack.Contains(loadingPage))
                     await PopupNavigation.Instance.RemovePageAsync(loadingPage);
@@ -108,7 +108,7 @@ namespace TELMEREL.Views
                     
                 }
             }
-            catch (Exception exception)
+            catch (Exception)
             {
                 if (PopupNavigation.Instance.PopupStack.Contains(loadingPage))
                     await PopupNavigation.Instance.RemovePageAsync(loadingPage);
@@ -151,7 +151,7 @@ namespace TELMEREL.Views
                         AdminToggle(_status);
                     }
                 }
-                catch (Exception exception)
+                catch (Exception)
                 {
                     if (PopupNavigation.Instance.PopupStack.Contains(loadingPage))
                         await PopupNavigation.Instance.RemovePageAsync(loadingPage);
@@ -206,7 +206,7 @@ namespace TELMEREL.Views
                         
                     }
                 }
-                catch (Exception exception)
+                catch (Exception)
                 {
                     if (PopupNavigation.Instance.PopupStack.Contains(loadingPage))
                         await PopupNavigation.Instance.RemovePageAsync(loadingPage);

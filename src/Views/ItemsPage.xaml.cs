@@ -27,7 +27,7 @@ namespace TELMEREL.Views
                 // The loader is removed on both paths so it never stays over the page. Only
                 // exceptions thrown while constructing the view model reach the catch.
                 PopupNavigation.Instance.RemovePageAsync(loader);
-            } catch (Exception e) {
+            } catch (Exception) {
                 PopupNavigation.Instance.RemovePageAsync(loader);
                 DisplayAlert("Error", "Ha ocurrido un error en la conexión. Por favor vuelva a intentarlo. ", "OK");
             }
@@ -63,7 +63,7 @@ namespace TELMEREL.Views
                 BindingContext = viewModel = new ItemsViewModel();
                 PopupNavigation.Instance.RemovePageAsync(loader);
             }
-            catch (Exception e) {
+            catch (Exception) {
                 PopupNavigation.Instance.RemovePageAsync(loader);
                 DisplayAlert("Error", "Ha ocurrido un error en la conexión. Por favor vuelva a intentarlo. ", "OK");
             }
@@ -80,7 +80,7 @@ namespace TELMEREL.Views
                 BindingContext = viewModel = new ItemsViewModel();
                 PopupNavigation.Instance.RemovePageAsync(loader);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 PopupNavigation.Instance.RemovePageAsync(loader);
                 DisplayAlert("Error", "Ha ocurrido un error en la conexión. Por favor vuelva a intentarlo. ", "OK");
